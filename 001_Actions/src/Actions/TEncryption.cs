@@ -1,0 +1,9 @@
+using System.Security.Cryptography;
+
+namespace Actions
+{
+	/// <summary>
+	/// Selects the direction of a crypto operation.
+	/// </summary>
+	public enum TEncryption { Encrypt, Decrypt };
+}

@@ -745,7 +745,7 @@ namespace Actions
 					{
 						CSVdelimiter = "|";
 					}
-					string CSVnewline = Environment.NewLine;
+					string CSVnewline = "\r\n";
 					if (parentActionList.CSVNewline == "Lf (\\n)")
 					{
 						CSVnewline = "\n";

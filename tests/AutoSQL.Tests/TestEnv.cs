@@ -82,6 +82,8 @@ namespace AutoSQL.Tests
         public class SmtpStandIn
         {
             public readonly int Port;
+            // Holds the shell's input open while the tests run.
+            private readonly Process server;
             private readonly string maildir = Path.Combine(NewDir(), "maildir");
 
             public SmtpStandIn()
@@ -90,8 +92,9 @@ namespace AutoSQL.Tests
                 listener.Start();
                 Port = ((IPEndPoint)listener.LocalEndpoint).Port;
                 listener.Stop();
-                var server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l localhost:" + Port + " -c aiosmtpd.handlers.Mailbox " + maildir) { UseShellExecute = false });
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+                // The server stops when the test process ends and so closes the shell's input.
+                string command = "/usr/bin/python3 -m aiosmtpd -n -l localhost:" + Port + " -c aiosmtpd.handlers.Mailbox " + maildir;
+                server = Process.Start(new ProcessStartInfo("/bin/sh", "-c \"" + command + " & read line; kill $!\"") { UseShellExecute = false, RedirectStandardInput = true });
                 for (int i = 0; i < 100; i++)
                 {
                     try

@@ -53,7 +53,8 @@ namespace Microsoft.Win32.TaskScheduler
             Trigger = trigger ?? new Trigger();
             var kind = AddRow("Begin the task", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList });
             kind.Items.AddRange(new object[] { "One time", "Daily", "Weekly" });
-            kind.SelectedIndex = Array.IndexOf(intervals, Trigger.DaysInterval) < 0 ? 1 : Array.IndexOf(intervals, Trigger.DaysInterval);
+            int index = Array.IndexOf(intervals, Trigger.DaysInterval);
+            kind.SelectedIndex = index < 0 ? 1 : index;
             var start = AddRow("Start", new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = "yyyy-MM-dd HH:mm", Value = Trigger.StartBoundary });
             Accept += () => Trigger = new Trigger { StartBoundary = start.Value, DaysInterval = intervals[kind.SelectedIndex] };
         }

@@ -35,6 +35,10 @@ namespace AutoSQL.Tests
             var loaded = ActionList.Load(file);
             Assert.Equal(expected, Xml(loaded));
             Assert.Equal("a (Copy)", loaded.Actions[1].Name);
+
+            Assert.Throws<DirectoryNotFoundException>(() => list.Save(Path.Combine(file + ".missing", "list.xml")));
+            Assert.Equal("smtp-secret", list.SMTPPassword);
+            Assert.Equal("db-secret", list.Actions[0].DSNPassword);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -62,6 +63,52 @@ namespace AutoSQL.Tests
                 Assert.Empty(list.Items);
                 Assert.Single(folder.Tasks);
             }
+        }
+
+        [Fact]
+        public void SchedulingDialogListsTaskWithoutTriggerAndCancelRegistersNothing()
+        {
+            string file = Path.Combine(dir, "list.xml");
+            var folder = TaskService.Instance.GetFolder(@"\AutoSQL") ?? TaskService.Instance.RootFolder.CreateFolder(@"\AutoSQL", null, true);
+            var definition = TaskService.Instance.NewTask();
+            definition.Actions.Add(new ExecAction("\"" + Application.StartupPath + "\\autosql_batch.exe\"", "\"" + file + "\"", null));
+            folder.RegisterTaskDefinition(file + "_1", definition, TaskCreation.CreateOrUpdate, "me", "pw", TaskLogonType.Password, null);
+
+            using (var dialog = new SchedulingDialog(file))
+            {
+                var list = TestEnv.Field<ListView>(dialog, "listViewSchedules");
+                Assert.Equal("", list.Items.Cast<ListViewItem>().Single().SubItems[2].Text);
+
+                dialog.Show();
+                list.Items[0].Selected = true;
+                Assert.Equal(new[] { "TaskEditDialog" }, AnswerDialogs(() => TestEnv.Call(dialog, "buttonEdit_Click", null, EventArgs.Empty)));
+                Assert.Equal(new[] { "TriggerEditDialog", "TaskEditDialog" }, AnswerDialogs(() => TestEnv.Call(dialog, "buttonAddNew_Click", null, EventArgs.Empty)));
+                Assert.Single(list.Items);
+            }
+        }
+
+        /// <summary>
+        /// Runs click and answers each modal dialog that it shows: OK for a trigger, Cancel for
+        /// the others. Returns the names of the dialogs' types in the order shown.
+        /// </summary>
+        private static List<string> AnswerDialogs(System.Action click)
+        {
+            var shown = new List<string>();
+            var answered = new HashSet<Form>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && answered.Add(f)).ToList())
+                    {
+                        shown.Add(form.GetType().Name);
+                        form.DialogResult = form is TriggerEditDialog ? DialogResult.OK : DialogResult.Cancel;
+                    }
+                };
+                timer.Start();
+                click();
+            }
+            return shown;
         }
     }
 }

@@ -235,9 +235,8 @@ namespace Actions
 				allowed_macros = new List<string> { "date", "time", "query", "action", "rows", "output path", "result" };
 			}
 
-			// Group 2 holds the sign or colon and group 3 the number. Matching ignores case, but
-			// the switch below compares lowercase, so "{Date}" matches and is still left
-			// unchanged.
+			// Group 2 holds the sign or colon and group 3 the number. Matching ignores case, and
+			// the switch below compares the name in lowercase, so "{Date}" works as "{date}".
 			Regex r = new Regex(@"\{(date|time|query|action|rows|output path|result)(\-|\+|\:)*(\d+)*\}", RegexOptions.IgnoreCase);
 			MatchCollection mc = r.Matches(str);
 
@@ -245,7 +244,7 @@ namespace Actions
 			{
 				foreach (Match m in mc)
 				{
-					switch (m.Groups[1].ToString())
+					switch (m.Groups[1].ToString().ToLowerInvariant())
 					{
 						case "result":
 							if (allowed_macros.Contains("result"))
@@ -536,60 +535,65 @@ namespace Actions
 
 			DataTable SourceDataTable = new DataTable();
 
-			//start to build dynamic result columns
-			WriteToLog("Start building result table.");
-			for (int fCount = 0; fCount < rdr.FieldCount; fCount++)
+			try
 			{
-
-				string columnName = rdr.GetName(fCount);
-				string columnNameOrg = rdr.GetName(fCount);
-				int i = 1;
-				// Repeated column names get suffixes: a second "id" becomes "id_1", a third
-				// "id_2", since DataTable refuses duplicates.
-				while (SourceDataTable.Columns.Contains(columnNameOrg))
-				{
-					columnNameOrg = columnName + "_" + i++;
-				}
-				DataColumn myDataColumn = new DataColumn(columnNameOrg);
-				myDataColumn.DataType = rdr.GetFieldType(fCount);
-				// With RemoveTime, date columns become strings that hold only the short date in
-				// the current culture.
-				if ((RemoveTime) && (myDataColumn.DataType == Type.GetType("System.DateTime")))
-				{
-					myDataColumn.DataType = Type.GetType("System.String");
-				}
-				SourceDataTable.Columns.Add(myDataColumn);
-			}
-
-			//add result rows to  dynamic result
-			while (rdr.Read())
-			{
-				DataRow newRow = SourceDataTable.NewRow();
+				//start to build dynamic result columns
+				WriteToLog("Start building result table.");
 				for (int fCount = 0; fCount < rdr.FieldCount; fCount++)
 				{
-					if ((RemoveTime) && (rdr.GetFieldType(fCount) == Type.GetType("System.DateTime")))
+
+					string columnName = rdr.GetName(fCount);
+					string columnNameOrg = rdr.GetName(fCount);
+					int i = 1;
+					// Repeated column names get suffixes: a second "id" becomes "id_1", a third
+					// "id_2", since DataTable refuses duplicates.
+					while (SourceDataTable.Columns.Contains(columnNameOrg))
 					{
-						newRow[fCount] = "";
-						if (rdr[fCount].ToString() != "")
+						columnNameOrg = columnName + "_" + i++;
+					}
+					DataColumn myDataColumn = new DataColumn(columnNameOrg);
+					myDataColumn.DataType = rdr.GetFieldType(fCount);
+					// With RemoveTime, date columns become strings that hold only the short date in
+					// the current culture.
+					if ((RemoveTime) && (myDataColumn.DataType == Type.GetType("System.DateTime")))
+					{
+						myDataColumn.DataType = Type.GetType("System.String");
+					}
+					SourceDataTable.Columns.Add(myDataColumn);
+				}
+
+				//add result rows to  dynamic result
+				while (rdr.Read())
+				{
+					DataRow newRow = SourceDataTable.NewRow();
+					for (int fCount = 0; fCount < rdr.FieldCount; fCount++)
+					{
+						if ((RemoveTime) && (rdr.GetFieldType(fCount) == Type.GetType("System.DateTime")))
 						{
-							DateTime dt = DateTime.Parse(rdr[fCount].ToString());
-							newRow[fCount] = dt.ToShortDateString();
+							newRow[fCount] = "";
+							if (rdr[fCount].ToString() != "")
+							{
+								DateTime dt = DateTime.Parse(rdr[fCount].ToString());
+								newRow[fCount] = dt.ToShortDateString();
+							}
+						}
+						else
+						{
+							newRow[fCount] = rdr[fCount];
 						}
 					}
-					else
-					{
-						newRow[fCount] = rdr[fCount];
-					}
+					SourceDataTable.Rows.Add(newRow);
+					rows_count++;
 				}
-				SourceDataTable.Rows.Add(newRow);
-				rows_count++;
 			}
-
-			cmd.Dispose();
-			cn.Close();
-			cn.Dispose();
-			rdr.Close();
-			rdr.Dispose();
+			finally
+			{
+				cmd.Dispose();
+				cn.Close();
+				cn.Dispose();
+				rdr.Close();
+				rdr.Dispose();
+			}
 
 			// In append mode an empty result still goes through the writers below. With no rows,
 			// an old file is only deleted here, never replaced.
@@ -641,80 +645,83 @@ namespace Actions
 					{
 						throw;
 					}
-					ExcelWorksheet ws = null;
-					if (ExcelWorksheet != "")
+					using (ep)
 					{
-						bool WorksheetFound = false;
-						foreach (ExcelWorksheet ws2 in ep.Workbook.Worksheets)
+						ExcelWorksheet ws = null;
+						if (ExcelWorksheet != "")
 						{
-							// Names compare without case; the last match wins.
-							if (ws2.Name.ToUpper() == ExcelWorksheet.ToUpper())
+							bool WorksheetFound = false;
+							foreach (ExcelWorksheet ws2 in ep.Workbook.Worksheets)
 							{
-								ws = ws2;
-								WorksheetFound = true;
+								// Names compare without case; the last match wins.
+								if (ws2.Name.ToUpper() == ExcelWorksheet.ToUpper())
+								{
+									ws = ws2;
+									WorksheetFound = true;
+								}
 							}
-						}
-						if (!WorksheetFound)
-						{
-							ws = ep.Workbook.Worksheets.Add(ExcelWorksheet);
-						}
-					}
-					else
-					{
-						if( ep.Workbook.Worksheets.Count > 0)
-						{
-							ws = ep.Workbook.Worksheets.First();
+							if (!WorksheetFound)
+							{
+								ws = ep.Workbook.Worksheets.Add(ExcelWorksheet);
+							}
 						}
 						else
 						{
-							ws = ep.Workbook.Worksheets.Add(Name);
+							if( ep.Workbook.Worksheets.Count > 0)
+							{
+								ws = ep.Workbook.Worksheets.First();
+							}
+							else
+							{
+								ws = ep.Workbook.Worksheets.Add(Name);
+							}
 						}
-					}
 					
-					string Cell = "A1";
-					if (ExcelCell != "")
-					{
-						Cell = ExcelCell;
-					}
-					ExcelRangeBase ran = ws.Cells[Cell];
-
-					if (OutputAppend)
-					{
-						// Append mode moves down from the start cell to the first empty cell in
-						// that column. Gaps in that column cause overwrites further down.
-						while (ran.Value != null)
+						string Cell = "A1";
+						if (ExcelCell != "")
 						{
-							ran = ran.Offset(1, 0);
+							Cell = ExcelCell;
 						}
-					}
+						ExcelRangeBase ran = ws.Cells[Cell];
 
-					bool includeHeader = OutputPrintHeader;
-					// The header is written only when the data starts at the configured cell, so
-					// appended blocks get no second header.
-					if (Cell != ran.Address.ToString())
-					{
-						includeHeader = false;
-					}
-					ran.LoadFromDataTable(SourceDataTable, includeHeader);
-
-					if ((MakeDateColumns) || (AutoAdjustColumnWidth))
-					{
-						for (int i = 0; i < SourceDataTable.Columns.Count; i++)
+						if (OutputAppend)
 						{
-							if ((SourceDataTable.Columns[i].DataType == typeof(DateTime)) && (MakeDateColumns))
+							// Append mode moves down from the start cell to the first empty cell in
+							// that column. Gaps in that column cause overwrites further down.
+							while (ran.Value != null)
 							{
-								// The format is set on the whole sheet column, not only on the new
-								// rows.
-								ws.Column(ran.Offset(0, i).Start.Column).Style.Numberformat.Format = "mm-dd-yy";
-							}
-
-							if (AutoAdjustColumnWidth)
-							{
-								ws.Column(ran.Offset(0, i).Start.Column).AutoFit();
+								ran = ran.Offset(1, 0);
 							}
 						}
+
+						bool includeHeader = OutputPrintHeader;
+						// The header is written only when the data starts at the configured cell, so
+						// appended blocks get no second header.
+						if (Cell != ran.Address.ToString())
+						{
+							includeHeader = false;
+						}
+						ran.LoadFromDataTable(SourceDataTable, includeHeader);
+
+						if ((MakeDateColumns) || (AutoAdjustColumnWidth))
+						{
+							for (int i = 0; i < SourceDataTable.Columns.Count; i++)
+							{
+								if ((SourceDataTable.Columns[i].DataType == typeof(DateTime)) && (MakeDateColumns))
+								{
+									// The format is set on the whole sheet column, not only on the new
+									// rows.
+									ws.Column(ran.Offset(0, i).Start.Column).Style.Numberformat.Format = "mm-dd-yy";
+								}
+
+								if (AutoAdjustColumnWidth)
+								{
+									ws.Column(ran.Offset(0, i).Start.Column).AutoFit();
+								}
+							}
+						}
+						ep.Save();
 					}
-					ep.Save();
 					WriteToLog("Done writing to Excel file, number of lines: " + rows_count);
 				}
 				#endregion
@@ -809,23 +816,30 @@ namespace Actions
 								try
 								{
 									FileStream f = new FileStream(FullOutputFilePath, FileMode.Open, FileAccess.Read);
-
-									// Integer division counts whole megabytes, so a 2.9 MB file
-									// counts as 2 and is not zipped when EmailZIPSize is 3.
-									if ((f.Length / 1048576) >= EmailZIPSize)
+									try
 									{
-										WriteToLog("Zipping output file (size of original file: " + (f.Length / 1048576).ToString() + " MB)");
+										// Integer division counts whole megabytes, so a 2.9 MB file
+										// counts as 2 and is not zipped when EmailZIPSize is 3.
+										if ((f.Length / 1048576) >= EmailZIPSize)
+										{
+											WriteToLog("Zipping output file (size of original file: " + (f.Length / 1048576).ToString() + " MB)");
 
-										ZipFile zip = new ZipFile();
-										zip.AddFile(FullOutputFilePath);
-										// The zip sits next to the output with the extension
-										// changed, and a later run with the same path writes to
-										// the same zip path.
-										zip.Save(Path.ChangeExtension(FullOutputFilePath, ".zip"));
+											using (ZipFile zip = new ZipFile())
+											{
+												zip.AddFile(FullOutputFilePath);
+												// The zip sits next to the output with the extension
+												// changed, and a later run with the same path writes to
+												// the same zip path.
+												zip.Save(Path.ChangeExtension(FullOutputFilePath, ".zip"));
+											}
 
-										attachment = Path.ChangeExtension(FullOutputFilePath, ".zip");
+											attachment = Path.ChangeExtension(FullOutputFilePath, ".zip");
+										}
 									}
-									f.Close(); f.Dispose();
+									finally
+									{
+										f.Close(); f.Dispose();
+									}
 								}
 								catch
 								{

@@ -176,43 +176,61 @@ namespace Actions
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(ActionList));
 			FileStream fs = new FileStream(filename, FileMode.Open);
-			XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-			XmlReader reader = XmlReader.Create(fs, settings);
-			ActionList list = (ActionList)ser.Deserialize(reader);
-			list.PasswordEncryption(TEncryption.Decrypt);
-			foreach (Action action in list.Actions)
+			try
 			{
-				if (action.DSNPassword != null && action.DSNUser != null && action.DSNPassword.Length == 0 && action.DSNUser.Length == 0)
+				XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+				XmlReader reader = XmlReader.Create(fs, settings);
+				ActionList list = (ActionList)ser.Deserialize(reader);
+				list.PasswordEncryption(TEncryption.Decrypt);
+				foreach (Action action in list.Actions)
 				{
-					OdbcConnectionStringBuilder cs = new OdbcConnectionStringBuilder(action.DSN);
-					object obj;
-					if (cs.TryGetValue("uid", out obj))
+					if (action.DSNPassword != null && action.DSNUser != null && action.DSNPassword.Length == 0 && action.DSNUser.Length == 0)
 					{
-						cs.Remove("uid");
-						action.DSNUser = obj.ToString();
+						OdbcConnectionStringBuilder cs = new OdbcConnectionStringBuilder(action.DSN);
+						object obj;
+						if (cs.TryGetValue("uid", out obj))
+						{
+							cs.Remove("uid");
+							action.DSNUser = obj.ToString();
+						}
+						if (cs.TryGetValue("pwd", out obj))
+						{
+							cs.Remove("pwd");
+							action.DSNPassword = obj.ToString();
+						}
+						action.DSN = cs.ConnectionString;
 					}
-					if (cs.TryGetValue("pwd", out obj))
-					{
-						cs.Remove("pwd");
-						action.DSNPassword = obj.ToString();
-					}
-					action.DSN = cs.ConnectionString;
 				}
+				return list;
 			}
-			fs.Close();
-			fs.Dispose();
-			return list;
+			finally
+			{
+				fs.Close();
+				fs.Dispose();
+			}
 		}
 
         public bool Save(string filename)
         {
             this.PasswordEncryption(TEncryption.Encrypt);
-            XmlSerializer ser = new XmlSerializer(typeof(ActionList));
-            FileStream fs = new FileStream(filename, FileMode.Create);
-            ser.Serialize(fs, this);
-            fs.Close();
-            fs.Dispose();
-            this.PasswordEncryption(TEncryption.Decrypt);
+            try
+            {
+                XmlSerializer ser = new XmlSerializer(typeof(ActionList));
+                FileStream fs = new FileStream(filename, FileMode.Create);
+                try
+                {
+                    ser.Serialize(fs, this);
+                }
+                finally
+                {
+                    fs.Close();
+                    fs.Dispose();
+                }
+            }
+            finally
+            {
+                this.PasswordEncryption(TEncryption.Decrypt);
+            }
             return true;
         }
 		

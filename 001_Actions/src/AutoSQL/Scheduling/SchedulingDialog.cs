@@ -51,7 +51,8 @@ namespace AutoSQL.Scheduling
             };
             try
             {
-                dlg.ShowDialog(this);
+                if (dlg.ShowDialog(this) == DialogResult.Cancel)
+                    return;
                 string acct = newTask.Principal.Account;
                 string pwd = null;
                 if (newTask.Principal.RequiresPassword())
@@ -92,7 +93,7 @@ namespace AutoSQL.Scheduling
                     listViewSchedules.Items.Add(task.Name)
                         .SubItems.AddRange(new string[]{
                         task.State.ToString(),
-                        task.Definition.Triggers[0].ToString(),
+                        task.Definition.Triggers.Count > 0 ? task.Definition.Triggers[0].ToString() : "",
                         win32Error.Message,
                         task.LastRunTime.ToString(),
                         task.NextRunTime.ToString()
@@ -129,7 +130,8 @@ namespace AutoSQL.Scheduling
             };
             try
             {
-                dlg.ShowDialog();
+                if (dlg.ShowDialog() == DialogResult.Cancel)
+                    return;
                 string acct = task.Definition.Principal.Account;
                 string pwd = null;
                 if (task.Definition.Principal.RequiresPassword())

@@ -118,8 +118,7 @@ namespace Actions
                 {
                     if (mailx.Message == "A call to SSPI failed, see inner exception.")
                     {
-                        SecurityProtocolType currentSSynchronizationProtocol = ServicePointManager.SecurityProtocol;
-                        switch (currentSSynchronizationProtocol)
+                        switch (ServicePointManager.SecurityProtocol)
                         {
                             case SecurityProtocolType.Tls12:
                                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11;

@@ -98,9 +98,9 @@ namespace System.Net
 {
     public static class SecurityProtocolTypeExtensions
     {
-        public const SecurityProtocolType Tls12 = (SecurityProtocolType)3072;
-        public const SecurityProtocolType Tls11 = (SecurityProtocolType)768;
-        public const SecurityProtocolType SystemDefault = (SecurityProtocolType)0;
+        public const SecurityProtocolType Tls12 = SecurityProtocolType.Tls12;
+        public const SecurityProtocolType Tls11 = SecurityProtocolType.Tls11;
+        public const SecurityProtocolType SystemDefault = SecurityProtocolType.SystemDefault;
     }
 }
 
@@ -108,7 +108,7 @@ namespace System.Security.Authentication
 {
     public static class SslProtocolsExtensions
     {
-        public const SslProtocols Tls12 = (SslProtocols)3072;
-        public const SslProtocols Tls11 = (SslProtocols)768;
+        public const SslProtocols Tls12 = SslProtocols.Tls12;
+        public const SslProtocols Tls11 = SslProtocols.Tls11;
     }
 }

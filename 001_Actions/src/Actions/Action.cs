@@ -257,10 +257,10 @@ namespace Actions
 									try { n = Convert.ToInt16(m.Groups[3].ToString()); } catch { }
 								}
 
-								int tmp = 0;
+								int rowsShown = 0;
 								// dt may be null, as in ParsedOutputPath, so "result" should only
 								// be allowed when a table is passed.
-								string html = CSVHelper.GenerateHTML(dt, true, ref tmp, n, "<table style=\"border-collapse: collapse;\">", "<tr style=\"font-weight: bold;\">", "<td style=\"border: 1px solid black; padding-left: 3px; padding-right: 3px;\">", "<tr>", "<td style=\"border: 1px solid black; padding-left: 3px; padding-right: 3px;\">");
+								string html = CSVHelper.GenerateHTML(dt, true, ref rowsShown, n, "<table style=\"border-collapse: collapse;\">", "<tr style=\"font-weight: bold;\">", "<td style=\"border: 1px solid black; padding-left: 3px; padding-right: 3px;\">", "<tr>", "<td style=\"border: 1px solid black; padding-left: 3px; padding-right: 3px;\">");
 								// Replace changes every copy of the same placeholder, so a
 								// repeated match finds nothing left to replace.
 								output = output.Replace(m.Groups[0].ToString(), html);
@@ -298,8 +298,7 @@ namespace Actions
 						case "time":
 							if (allowed_macros.Contains("time"))
 							{
-								DateTime dtTime = DateTime.Now;
-								output = output.Replace(m.Groups[0].ToString(), dtTime.ToString(time_format));
+								output = output.Replace(m.Groups[0].ToString(), DateTime.Now.ToString(time_format));
 							}
 							break;
 
@@ -543,15 +542,15 @@ namespace Actions
 				{
 
 					string columnName = rdr.GetName(fCount);
-					string columnNameOrg = rdr.GetName(fCount);
+					string uniqueColumnName = rdr.GetName(fCount);
 					int i = 1;
 					// Repeated column names get suffixes: a second "id" becomes "id_1", a third
 					// "id_2", since DataTable refuses duplicates.
-					while (SourceDataTable.Columns.Contains(columnNameOrg))
+					while (SourceDataTable.Columns.Contains(uniqueColumnName))
 					{
-						columnNameOrg = columnName + "_" + i++;
+						uniqueColumnName = columnName + "_" + i++;
 					}
-					DataColumn myDataColumn = new DataColumn(columnNameOrg);
+					DataColumn myDataColumn = new DataColumn(uniqueColumnName);
 					myDataColumn.DataType = rdr.GetFieldType(fCount);
 					// With RemoveTime, date columns become strings that hold only the short date in
 					// the current culture.
